@@ -110,7 +110,7 @@ namespace Tests
             Assert.Equal(new[]
             {
                 "ERROR Failed 1,5 InvalidOperationException: boom", "ERROR Error 2,5", "INFO Info", "WARN Warning",
-                "WARN Debug", "WARN Fatal"
+                "WARN Debug", "ERROR Fatal"
             }, HostLines);
         }
     }

@@ -15,20 +15,20 @@ namespace Plugin.LogEventSinks
         }
 
         /// <summary>
-        /// Levels are mapped onto the host log. Error keeps its exception, Information maps to
-        /// Info, and every other level, including Debug and Fatal, goes to Warn.
+        /// Levels are mapped onto the host log. Error and Fatal keep their exception, Information maps
+        /// to Info, and every other level, including Debug, goes to Warn.
         /// </summary>
         public void Emit(LogEvent logEvent)
         {
             var message = logEvent.RenderMessage(_formatProvider);
 
-            if (logEvent.Level == LogEventLevel.Error && logEvent.Exception != null)
+            if (logEvent.Level >= LogEventLevel.Error && logEvent.Exception != null)
             {
                 PluginContext.Log.Error(message, logEvent.Exception);
                 return;
             }
 
-            if (logEvent.Level == LogEventLevel.Error)
+            if (logEvent.Level >= LogEventLevel.Error)
             {
                 PluginContext.Log.Error(message);
                 return;
