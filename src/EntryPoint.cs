@@ -61,20 +61,20 @@ namespace Plugin
                 .Enrich.WithProperty("SourceName", Consts.SourceName)
                 .Enrich.WithProperty("ReleaseVersion", Consts.ReleaseVersion)
                 .Enrich.WithProperty("ReleaseType", Consts.ReleaseType)
-                .WriteTo.Sentry(item =>
+                .WriteTo.Sentry(options =>
                 {
-                    item.Dsn = Consts.SentryDsn;
-                    item.SendDefaultPii = true;
-                    item.StackTraceMode = Sentry.StackTraceMode.Enhanced;
-                    item.MaxBreadcrumbs = 200;
-                    item.Environment = Consts.ReleaseType;
-                    item.Release = Consts.ReleaseVersion;
-                    item.MinimumBreadcrumbLevel = Serilog.Events.LogEventLevel.Information;
+                    options.Dsn = Consts.SentryDsn;
+                    options.SendDefaultPii = true;
+                    options.StackTraceMode = Sentry.StackTraceMode.Enhanced;
+                    options.MaxBreadcrumbs = 200;
+                    options.Environment = Consts.ReleaseType;
+                    options.Release = Consts.ReleaseVersion;
+                    options.MinimumBreadcrumbLevel = Serilog.Events.LogEventLevel.Information;
                     // Warning and above become Sentry events, while Information and above are kept
                     // only as breadcrumbs. The start message is logged at Warning so that it
                     // reaches Sentry.
-                    item.MinimumEventLevel = Serilog.Events.LogEventLevel.Warning;
-                    AddIikoTags(item);
+                    options.MinimumEventLevel = Serilog.Events.LogEventLevel.Warning;
+                    AddIikoTags(options);
                 })
                 .WriteTo.IikoSink()
                 .CreateLogger();
@@ -84,23 +84,23 @@ namespace Plugin
         /// Tags are read once when the logger is built, so every later event carries the terminal
         /// and restaurant values from startup.
         /// </summary>
-        private static void AddIikoTags(SentrySerilogOptions item)
+        private static void AddIikoTags(SentrySerilogOptions options)
         {
             // Each host lookup may return null. The null-conditional operators then store a null
             // tag value instead of throwing.
             ITerminal terminal = PluginContext.Operations.GetHostTerminal();
-            item.DefaultTags.Add("TerminalId", terminal?.Id.ToString());
-            item.DefaultTags.Add("TerminalName", terminal?.Name);
+            options.DefaultTags.Add("TerminalId", terminal?.Id.ToString());
+            options.DefaultTags.Add("TerminalName", terminal?.Name);
 
             var terminalGroup = PluginContext.Operations.GetHostTerminalsGroup();
-            item.DefaultTags.Add("TerminalsGroupId", terminalGroup?.Id.ToString());
-            item.DefaultTags.Add("TerminalsGroupName", terminalGroup?.Name);
+            options.DefaultTags.Add("TerminalsGroupId", terminalGroup?.Id.ToString());
+            options.DefaultTags.Add("TerminalsGroupName", terminalGroup?.Name);
 
             var restaurant = PluginContext.Operations.GetHostRestaurant();
-            item.DefaultTags.Add("RestaurantName", restaurant?.Name);
-            item.DefaultTags.Add("DepartmentCode", restaurant?.DepartmentCode);
-            item.DefaultTags.Add("CompanyName", restaurant?.CompanyName);
-            item.DefaultTags.Add("DepartmentId", restaurant?.DepartmentId.ToString());
+            options.DefaultTags.Add("RestaurantName", restaurant?.Name);
+            options.DefaultTags.Add("DepartmentCode", restaurant?.DepartmentCode);
+            options.DefaultTags.Add("CompanyName", restaurant?.CompanyName);
+            options.DefaultTags.Add("DepartmentId", restaurant?.DepartmentId.ToString());
         }
 
         public void Dispose()
